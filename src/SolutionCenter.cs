@@ -1,0 +1,748 @@
+using SolutionCenter.DataClasses;
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
+using System.Timers;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+
+namespace SolutionCenter {
+    public class SolutionCenter : Form {
+        private IContainer components;
+        private ToolStrip tsSolutionCenter;
+        private ToolTip ttSolutionCenter;
+
+        public List<Config> AllConfigs { get; set; }
+        public Config actualConfig = new Config();
+
+
+        
+        public SolutionCenter(string Titel) {
+            InitializeComponent();
+            this.Text = Titel + "  " + this.Text;
+        }
+
+        public SolutionCenter() {
+            InitializeComponent();
+        }
+
+        private static void OnTimedEventForCommand(Object source, ElapsedEventArgs e) {
+            // This handler runs on a thread-pool thread, because the timer has no synchronizing
+            // object. The name match also catches this process itself, so every running
+            // SolutionCenter instance on the machine is killed when s.upd exists.
+            if (File.Exists(Application.StartupPath + "\\s.upd")) {
+                foreach (Process p in Process.GetProcesses()) {
+                    if (p.ProcessName.Contains("SolutionCenter")) {
+                        p.Kill();
+                    }
+                }
+                MessageBox.Show("Das Programm wurde vom Administrator für ein Update beendet." + Environment.NewLine + "Bitte versuchen Sie es später nochmal");
+                Application.Exit();
+            }
+
+            // MessageTimestamp starts at DateTime.MinValue, so an existing s.msg is shown on the
+            // first tick. After that it is shown again only when its last write time changes.
+            if (File.Exists(Application.StartupPath + "\\s.msg") && MessageTimestamp != File.GetLastWriteTime(Application.StartupPath + "\\s.msg")) {
+                MessageTimestamp = File.GetLastWriteTime(Application.StartupPath + "\\s.msg");
+                var objfrmCommand = new frmMessage();
+                objfrmCommand.ShowDialog();
+            }
+
+            // A file named "_" in UserConfigs ends all instances the same way as s.upd, but
+            // without showing a message.
+            if (File.Exists(Application.StartupPath + "\\UserConfigs\\_")) {
+                foreach (Process p in Process.GetProcesses()) {
+                    if (p.ProcessName.Contains("SolutionCenter")) {
+                        p.Kill();
+                    }
+                }
+                Application.Exit();
+            }
+        }
+
+        private static void OnTimedEventForBackup(Object source, ElapsedEventArgs e) {
+            try {
+                SysConfig config = new SysConfig();
+                config = DeserializeXmlToSysConfig();
+                foreach (var bu in config.BackupConfig.Backups) {
+                    bu.ProcessBackup(config);
+                }
+            }
+            catch (Exception) {
+                // ignored
+            }
+        }
+
+        public DataClasses.AccessConfiguration.AccessValue ActualUser { get; set; }
+
+        public SysConfig SystemConfiguration { get; set; }
+
+        public bool UserProved { get; set; }
+
+        public static DateTime MessageTimestamp { get; set; }
+
+        private void SolutionCenter_Load(object sender, EventArgs e) {
+            var timerp = new System.Timers.Timer();
+            timerp.Elapsed += OnTimedEventForCommand;
+            timerp.Interval = 10 * 1000;
+            timerp.Enabled = true;
+            ActualUser = new DataClasses.AccessConfiguration.AccessValue();
+
+            string User = ActualUser.ADName;
+
+            try {
+                AllConfigs = DeserializeXmlToConfig();
+                SystemConfiguration = DeserializeXmlToSysConfig();
+
+                if (SystemConfiguration.BackupConfig.BackUpManagerEnabled) {
+                    var timer = new System.Timers.Timer();
+                    timer.Elapsed += OnTimedEventForBackup;
+                    var r = new Random();
+                    // Random.Next excludes the upper bound, so the interval is 300000 to 539999 ms
+                    // (5 to just under 9 minutes). Instances started together therefore run their
+                    // backups at different times. The timer repeats at this interval.
+                    timer.Interval = r.Next(5 * 60000, 9 * 60000);
+                    timer.Enabled = true;
+                }
+                bool kl = false;
+                String user = ActualUser.ADName.ToLower();
+                if (ActualUser.ADName.Contains('\\')) {
+                    user = ActualUser.ADName.Split('\\')[1].ToLower();
+                }
+                foreach (var u in SystemConfiguration.AccessConfig.AccessValues) {
+                    // Entries are matched by account name only, ignoring case and any domain
+                    // prefix. "DOMAIN\User" and "user" match the same entry. An ADName of 4
+                    // characters or fewer never matches, so such a user ends with kl == false.
+                    if (ActualUser.ADName.Length > 4 && u.ADName != null && AccountName(u.ADName) == user) {
+                        kl = true;
+                        ActualUser = u;
+                        break;
+                    }
+                }
+
+                // With access protection off, an unknown user gets a view-only entry named
+                // "Unbekannt". The lookup is repeated so that ActualUser refers to the instance
+                // stored in the list. The entry is saved only if the lock is obtained, and UnLock
+                // runs either way.
+                if (SystemConfiguration.AccessConfig.AccessProtectionEnabled == false && kl == false) {
+                    var neuAccess = new DataClasses.AccessConfiguration.AccessValue();
+                    neuAccess.ADName = ActualUser.ADName;
+                    neuAccess.AllowConfig = false;
+                    neuAccess.AllowView = true;
+                    neuAccess.Name = "Unbekannt";
+                    SystemConfiguration.AccessConfig.AccessValues.Add(neuAccess);
+                    user = ActualUser.ADName.ToLower();
+                    if (ActualUser.ADName.Contains('\\')) {
+                        user = ActualUser.ADName.Split('\\')[1].ToLower();
+                    }
+                    foreach (var u in SystemConfiguration.AccessConfig.AccessValues) {
+                        if (ActualUser.ADName.Length > 4 && u.ADName != null && AccountName(u.ADName) == user) {
+                            ActualUser = u;
+                            kl = true;
+                            break;
+                        }
+                    }
+                    if (LockManager.Lock()) {
+                        saveSysConfig();
+                    }
+                    LockManager.UnLock();
+                }
+
+                // Login is refused both when ProveUser rejects the entry and when no matching
+                // entry exists.
+                if (SystemConfiguration.AccessConfig.ProveUser(ActualUser) == false || kl == false) {
+                    UserProved = false;
+                    MessageBox.Show("Die Anmeldung wurde verweigert. Bitte melden Sie sich bei Ihrem Administrator.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    Application.Exit();
+                }
+                else {
+                    UserProved = true;
+                }
+                // An empty list gets a default Config so that AllConfigs[0] and CreateGUI always
+                // have a configuration to use.
+                if (AllConfigs.Count == 0) {
+                    var actConfig = new Config();
+                    AllConfigs.Add(actConfig);
+                }
+                actualConfig = AllConfigs[0];
+            }
+            catch (Exception f) {
+                // The lock may still be held from the save above, so it is released before
+                // exiting.
+                LockManager.UnLock();
+                MessageBox.Show("Fehler beim Laden der Konfigurationsdatei - Programm wird beendet", "Fehler",
+                    MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                Logger.LogError("FatalError", ActualUser.ADName, "[SolutionCenter]", "Msg:" + f.Message + "   Stacktrace: " + f.StackTrace, ActualUser);
+                Logger.Log("Logoff", ActualUser.ADName, "[SolutionCenter]", ActualUser);
+                Application.Exit();
+            }
+            try {
+                Logger.Log("Logon", ActualUser.ADName, "[SolutionCenter]", ActualUser);
+                CreateGUI(actualConfig);
+            }
+            catch (Exception f) {
+                MessageBox.Show("Fehler beim Zeichnen der Oberfläche- Programm wird beendet", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                Logger.LogError("FatalError", ActualUser.ADName, "[SolutionCenter]", "Msg:" + f.Message + "   Stacktrace: " + f.StackTrace, ActualUser);
+                Logger.Log("Logoff", ActualUser.ADName, "[SolutionCenter]", ActualUser);
+                LockManager.UnLock();
+                Application.Exit();
+            }
+            try {
+                BackColor = ColorTranslator.FromHtml(actualConfig.HintergrundFarbe);
+            }
+            catch (Exception) {
+                MessageBox.Show("HintergrundFarbe nicht korrekt gesetzt", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                BackColor = Color.DarkTurquoise;
+            }
+            this.Text = "User: " + User + "  -   " + ActualUser.Name + "      SolutionCenter " +
+                          string.Format("Version {0}", Assembly.GetExecutingAssembly().GetName().Version)
+                              .Replace("Version", "") + this.Text;
+        }
+
+        /// <summary>
+        /// Lower-cases the name and drops the domain part: "DOMAIN\User" becomes "user". Only the
+        /// first segment after the first backslash is kept.
+        /// </summary>
+        private static string AccountName(string adName) {
+            string name = adName.ToLower();
+            if (name.Contains('\\')) {
+                name = name.Split('\\')[1];
+            }
+            return name;
+        }
+
+        /// <summary>
+        /// The encrypted SysConfig.dat is decrypted into a temp file, which is deleted in the
+        /// finally block even when decryption or parsing fails. If the .dat file is missing, the
+        /// plain XML under c:\Temp is read instead, and a missing file there throws to the caller.
+        /// </summary>
+        private static SysConfig DeserializeXmlToSysConfig() {
+            SysConfig sysConf = new SysConfig();
+
+            string inputPath = Application.StartupPath + "\\SysConfig.dat";
+            string outputPath = @"c:\Temp\SysConfig.xml";
+            if (!Directory.Exists(@"c:\Temp")) {
+                Directory.CreateDirectory(@"c:\Temp");
+            }
+            if (File.Exists(Application.StartupPath + "\\SysConfig.dat")) {
+                string key = "<CONFIG_ENCRYPTION_KEY>";
+                string decryptedPath = Path.GetTempFileName();
+                try {
+                    EncryptDecrypt.DecryptFile(inputPath, decryptedPath, key);
+                    
+
+                    var serialiser = new XmlSerializer(typeof(SysConfig));
+                    var filestream = new FileStream(decryptedPath, FileMode.Open);
+                    sysConf = serialiser.Deserialize(filestream) as SysConfig;
+                    filestream.Close();
+                }
+                finally {
+                    File.Delete(decryptedPath);
+                }
+            } else {
+                var serialiser = new XmlSerializer(typeof(SysConfig));
+                var filestream = new FileStream(outputPath, FileMode.Open);
+                sysConf = serialiser.Deserialize(filestream) as SysConfig;
+                filestream.Close();
+            }
+            return sysConf;
+        }
+
+        /// <summary>
+        /// Shared configs are read from Configs, then per-user configs from
+        /// UserConfigs\&lt;ADName&gt;, and both directories are created if absent. OrderBy is
+        /// stable, so with equal IDs the shared configs stay ahead of the user ones.
+        /// </summary>
+        public List<Config> DeserializeXmlToConfig() {
+            var loadedConfigs = new List<Config>();
+            var serialiser = new XmlSerializer(typeof(Config));
+            if (!Directory.Exists(Application.StartupPath + "\\Configs")) {
+                Directory.CreateDirectory(Application.StartupPath + "\\Configs");
+            }
+            if (!Directory.Exists(Application.StartupPath + "\\UserConfigs\\" + ActualUser.ADName)) {
+                Directory.CreateDirectory(Application.StartupPath + "\\UserConfigs\\" + ActualUser.ADName);
+            }
+            foreach (string path in Directory.EnumerateFiles(Application.StartupPath + "\\Configs", "*.xml")) {
+                var filestream = new FileStream(path, FileMode.Open);
+
+                var loadedConfig = serialiser.Deserialize(filestream) as Config;
+                FileInfo fi = new FileInfo(path);
+                // The display name is the file name with ".xml" removed; the value stored in the
+                // XML is overwritten.
+                loadedConfig.Name = fi.Name.Replace(".xml", "");
+                filestream.Close();
+                loadedConfigs.Add(loadedConfig);
+            }
+            foreach (string path in Directory.EnumerateFiles(Application.StartupPath + "\\UserConfigs\\" + ActualUser.ADName, "*.xml")) {
+                var filestream = new FileStream(path, FileMode.Open);
+
+                var loadedConfig = serialiser.Deserialize(filestream) as Config;
+                FileInfo fi = new FileInfo(path);
+                loadedConfig.Name = fi.Name.Replace(".xml", "");
+                filestream.Close();
+                loadedConfigs.Add(loadedConfig);
+            }
+            // Callers take element 0 as the start configuration, so the lowest ID opens first.
+            return loadedConfigs.OrderBy(o => o.ID).ToList();
+        }
+
+        /// <summary>
+        /// Rebuilds the whole window for one config. All controls except the ToolStrip are removed,
+        /// walking backwards so that RemoveAt does not shift indices still to be visited.
+        /// </summary>
+        private void CreateGUI(Config config) {
+            for (int i = Controls.Count - 1; i >= 0; i--) {
+                if (Controls[i].GetType() != typeof(ToolStrip)) {
+                    Controls.RemoveAt(i);
+                }
+            }
+
+            var rrrect = new RoundedRectangleRegion();
+            var round = 10;
+
+            var initX = 5;
+            var initY = 35;
+            int btnmaxY = initY;
+            foreach (var tc in config.ToolConfigs.OrderBy(o => o.ID).ToList()) {
+                //Button erstellen
+                var btn_rrrect = new Button();
+                btn_rrrect.Width = tc.Breite;
+                btn_rrrect.Height = tc.Hoehe;
+                btn_rrrect.Text = tc.Name;
+                // The "Proc#" and "Doc#" prefixes let buttons from the same ToolConfig have
+                // distinct control names. The click handlers pass this full name to GetTCbyName.
+                btn_rrrect.Name = "Proc#" + tc.Name;
+                if (tc.TooltipVisible && tc.Tooltip != null && tc.Tooltip != "") {
+                    ttSolutionCenter.SetToolTip(btn_rrrect, tc.Tooltip);
+                }
+                btn_rrrect.Click += dynamicbutton_Click;
+                btn_rrrect.Left = initX;
+                btn_rrrect.Top = initY;
+                try {
+                    btn_rrrect.BackColor = ColorTranslator.FromHtml(tc.HintergrundFarbe);
+                    btn_rrrect.ForeColor = ColorTranslator.FromHtml(tc.SchriftFarbe);
+                }
+                catch (Exception) {
+                    btn_rrrect.BackColor = Color.DarkBlue;
+                    btn_rrrect.ForeColor = Color.White;
+                }
+                btn_rrrect.FlatStyle = FlatStyle.Flat;
+                btn_rrrect.FlatAppearance.BorderColor = ColorTranslator.FromHtml(tc.Rahmenfarbe);
+                btn_rrrect.FlatAppearance.BorderSize = 1;
+                btn_rrrect.FlatAppearance.MouseOverBackColor = ColorTranslator.FromHtml(tc.HoverFarbe);
+                btn_rrrect.FlatAppearance.CheckedBackColor = Color.Transparent;
+                btn_rrrect.FlatAppearance.MouseDownBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
+
+                // The rounded region is built from the size set above, with a radius of 10, so
+                // width and height must be assigned before this line.
+                btn_rrrect.Region = rrrect.GetRoundedRect(new RectangleF(btn_rrrect.ClientRectangle.Left, btn_rrrect.ClientRectangle.Top,
+                    btn_rrrect.ClientRectangle.Width, btn_rrrect.ClientRectangle.Height), round);
+
+                Controls.Add(btn_rrrect);
+                //Button erstellen Ende
+                //Doku-Button erstellen
+                var btn_Doc_rrrect = new Button();
+
+                if (tc.NameInfo != null && tc.NameInfo != "") {
+                    btn_Doc_rrrect.Text = tc.NameInfo;
+                }
+                else {
+                    btn_Doc_rrrect.Text = "Doku";
+                }
+                btn_Doc_rrrect.Name = "Doc#" + tc.Name;
+                btn_Doc_rrrect.Click += dynamicdokubutton_Click;
+                btn_Doc_rrrect.Width = btn_rrrect.Width;
+                btn_Doc_rrrect.Height = tc.HoeheInfo;
+                btn_Doc_rrrect.Left = initX;
+                // The info button sits 4 px below the tool button and shares its width. For
+                // example, with Hoehe 60 and initY 35 its Top is 99.
+                btn_Doc_rrrect.Top = initY + 4 + btn_rrrect.Height;
+                // btnmaxY tracks the lowest bottom edge reached by any column and later becomes
+                // the form height.
+                if (btnmaxY < btn_Doc_rrrect.Top) {
+                    btnmaxY = btn_Doc_rrrect.Top;
+                }
+                // The info button is added only when it is visible, and only then does its height
+                // count toward btnmaxY.
+                if (tc.DokuButtonSichtbar) {
+                    if (btnmaxY < (btn_Doc_rrrect.Top + btn_Doc_rrrect.Height)) {
+                        btnmaxY += btn_Doc_rrrect.Height;
+                    }
+                    try {
+                        btn_Doc_rrrect.BackColor = ColorTranslator.FromHtml(tc.HintergrundFarbeInfo);
+                        btn_Doc_rrrect.ForeColor = ColorTranslator.FromHtml(tc.SchriftFarbeInfo);
+                    }
+                    catch (Exception) {
+                        btn_Doc_rrrect.BackColor = Color.Green;
+                    }
+
+                    if (tc.DokuButtonSichtbar == false) {
+                        btn_Doc_rrrect.Visible = false;
+                    }
+                    btn_Doc_rrrect.FlatStyle = FlatStyle.Flat;
+                    btn_Doc_rrrect.FlatAppearance.BorderColor = ColorTranslator.FromHtml(tc.RahmenfarbeInfo);
+                    btn_Doc_rrrect.FlatAppearance.BorderSize = 1;
+                    btn_Doc_rrrect.FlatAppearance.MouseOverBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
+                    btn_Doc_rrrect.FlatAppearance.CheckedBackColor = Color.Transparent;
+                    btn_Doc_rrrect.FlatAppearance.MouseDownBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
+
+                    btn_Doc_rrrect.Region = rrrect.GetRoundedRect(new RectangleF(
+                        btn_Doc_rrrect.ClientRectangle.Left,
+                        btn_Doc_rrrect.ClientRectangle.Top,
+                        btn_Doc_rrrect.ClientRectangle.Width,
+                        btn_Doc_rrrect.ClientRectangle.Height), round);
+
+                    Controls.Add(btn_Doc_rrrect);
+                }
+                //Doku-Button erstellen
+
+                //X Ausrichtung
+                initX += btn_rrrect.Width + 5;
+            }
+            // This leaves room below the buttons for the title bar and a margin.
+            btnmaxY += 48;
+
+            //GUI erstellen
+            BackColor = ColorTranslator.FromHtml(config.HintergrundFarbe);
+
+            int da = 0;
+            int count = 0;
+            tsSolutionCenter.Items.Clear();
+            // Each configuration becomes a toolbar item, followed by a separator.
+            foreach (Config c in AllConfigs.OrderBy(o => o.ID).ToList()) {
+                tsSolutionCenter.Items.Add(c.Name);
+                tsSolutionCenter.Items[count].Click += dynamictoolStripButton_Click;
+                tsSolutionCenter.Items[count].TextImageRelation = TextImageRelation.TextBeforeImage;
+                tsSolutionCenter.Items[count].AutoToolTip = false;
+                tsSolutionCenter.Items[count].Padding = new Padding(10, 0, 10, 0);
+                if (config.Name == c.Name) {//aktuelle Konfiguration fett markieren
+                    tsSolutionCenter.Items[count].Font = new Font(tsSolutionCenter.Items[count].Font, FontStyle.Bold);
+                }
+                // Each pass adds a button and a separator, so the next button's index in Items is
+                // count + 2.
+                count = count + 2;
+                var toolSeperator = new ToolStripSeparator();
+                tsSolutionCenter.Items.Add(toolSeperator);
+                // This is a rough pixel estimate of the toolbar width: 20 plus 11 per character.
+                // "Standard" adds 20 + 88 = 108.
+                da = da + 20 + (c.Name.Length * 11);
+            }
+            // Clicking this item is recognised by its text "Über", so a configuration with that
+            // name would open the about dialog instead of switching.
+            tsSolutionCenter.Items.Add("Über");
+            tsSolutionCenter.Items[count].Click += dynamictoolStripButton_Click;
+            tsSolutionCenter.Items[count].TextImageRelation = TextImageRelation.TextBeforeImage;
+            tsSolutionCenter.Items[count].AutoToolTip = false;
+            tsSolutionCenter.Items[count].Padding = new Padding(10, 0, 10, 0);
+            count = count + 2;
+            var toolSeperator1 = new ToolStripSeparator();
+            tsSolutionCenter.Items.Add(toolSeperator1);
+            // The "Über" item adds 30 + 4 * 10 = 70 to the estimate.
+            da = da + 30 + ("Über".Length * 10);
+            // The form takes whichever is wider, the toolbar estimate or the button row, plus 15.
+            // For example, da 300 and initX 410 give a width of 425.
+            if (da > initX) {
+                this.Width = da + 15;
+            }
+            else {
+                this.Width = initX + 15;
+            }
+            Height = btnmaxY;
+            // If no buttons raise btnmaxY enough, a height of 100 keeps the toolbar usable.
+            if (this.Height < 70) {
+                Height = 100;
+            }
+        }
+
+        /// <summary>
+        /// %Zwischenspeicher% is replaced by the clipboard text, which requires an STA thread.
+        /// %Server% is replaced by the first server, in ascending ID order, on which the path
+        /// exists as a file or folder within the timeout. If no server answers, the placeholder
+        /// stays in the path.
+        /// </summary>
+        private static Task RunProcessAsync(string fileName, List<DataClasses.Server> serverList, int timeoutInMilliseconds) {
+            var tcs = new TaskCompletionSource<bool>();
+            var process = new Process();
+
+            //Zwischenspeicher einfügen
+            if (fileName.Contains("%Zwischenspeicher%")) {
+                if (Clipboard.ContainsText()) {
+                    var bufferFile = Clipboard.GetText();
+                    fileName = fileName.Replace("%Zwischenspeicher%", bufferFile);
+                }
+                else {
+                    MessageBox.Show("Der Zwischenspeicher wird bei diesem Befehl ausgelesen, ist jedoch momentan leer.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+            }
+            //Server einfügen
+            if (fileName.Contains("%Server%")) {
+                bool found = false;
+                //Von Platz aufsteigend sortieren und auf die schnellste Datei pro Server prüfen.
+                foreach (var server in serverList.OrderBy(o => o.ID).ToList()) {
+                    // Each check can wait up to the timeout, and a server is tried as a file first
+                    // and then as a folder. With 3 servers and 2000 ms, the loop can block the UI
+                    // for up to 12 s.
+                    if (VerifyFileExists(new Uri(fileName.Replace("%Server%", server.FQDN)), timeoutInMilliseconds) || VerifyFolderExists(new Uri(fileName.Replace("%Server%", server.FQDN)), timeoutInMilliseconds)) {
+                        fileName = fileName.Replace("%Server%", server.FQDN);
+                        found = true;
+                        break;
+                    }
+                }
+                if (found == false) {
+                    MessageBox.Show("Datei auf keinem Server im konfigurierten Zeitfenster ausführbar", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+            }
+            // This must be set before Start, or the Exited handler below never runs.
+            process.EnableRaisingEvents = true;
+            // Web targets skip the existence check and never wait for exit; their task completes
+            // at once. With a quote, the text before the first quote is the program and the text
+            // between the first two quotes is the argument. For example, browser.exe "page.html"
+            // becomes program "browser.exe " with argument "page.html".
+            if (fileName.Contains("www.") || fileName.Contains("http:") || fileName.Contains("https:") || fileName.Contains("ftp:") || fileName.Contains(".aspx") || fileName.Contains(".html")) {
+                if (fileName.Split('"').Count() > 1) {
+                    string exec = fileName.Split('"')[0];
+                    string arg = fileName.Split('"')[1];
+                    process.StartInfo = new ProcessStartInfo {
+                        FileName = exec,
+                        Arguments = arg
+                    };
+                    try {
+                        process.Start();
+                    }
+                    catch (Exception) {
+                        MessageBox.Show("Der Aufruf war fehlerhaft - bitte prüfen.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    }
+                }
+                else {
+                    Process.Start(fileName);
+                }
+                tcs.SetResult(true);
+                return tcs.Task;
+            }
+            if (Path.GetExtension(fileName) == ".bat") {
+                // A batch file receives its own folder, quoted and with a trailing backslash, as
+                // its argument. For example, C:\Tools\run.bat gets "C:\Tools\".
+                string arg = "\"" + Path.GetDirectoryName(fileName) + "\\\"";
+                process.StartInfo = new ProcessStartInfo {
+                    FileName = fileName,
+                    Arguments = arg
+                };
+            }
+            else {
+                string workingdir = Path.GetDirectoryName(fileName);
+                process.StartInfo = new ProcessStartInfo {
+                    FileName = fileName,
+                    WorkingDirectory = workingdir
+                };
+            }
+
+            //Datei vorhanden?
+            try {
+                // A path that cannot form a Uri throws, and the check is skipped so the start is
+                // still attempted.
+                Uri uri = new Uri(fileName);
+                // A path with no extension is treated as a folder.
+                if (Path.GetExtension(fileName) == "") {//Ordner?
+                    if (VerifyFolderExists(uri, timeoutInMilliseconds) == false) {
+                        //Datei nicht in zulässigem Zeitlimit ausführbar
+                        tcs.SetResult(false);
+                        MessageBox.Show("Ordner im konfigurierten Zeitfenster nicht aufrufbar.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return tcs.Task;
+                    }
+                }
+                else {
+                    if (VerifyFileExists(uri, timeoutInMilliseconds) == false) {
+                        //Datei nicht in zulässigem Zeitlimit ausführbar
+                        tcs.SetResult(false);
+                        MessageBox.Show("Datei im konfigurierten Zeitfenster nicht ausführbar.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        return tcs.Task;
+                    }
+                }
+            }
+            catch (Exception) {
+            }
+
+            process.Exited += (sender, args) => {
+                tcs.SetResult(true);
+                process.Dispose();
+            };
+            if (String.IsNullOrEmpty(fileName)) {
+                MessageBox.Show("Der Aufruf ist noch nicht konfiguriert - bitte prüfen.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+            else {
+                try {
+                    process.Start();
+                }
+                catch (Exception) {
+                    MessageBox.Show("Der Aufruf war fehlerhaft - bitte prüfen.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+            }
+            return tcs.Task;
+        }
+
+        /// <summary>
+        /// The check runs in a task so that a slow or unreachable network path is bounded by the
+        /// timeout. A check that times out keeps running in the background, and its result is
+        /// ignored.
+        /// </summary>
+        private static bool VerifyFileExists(Uri uri, int timeout) {
+            var task = new Task<bool>(() => {
+                var fileInfo = new FileInfo(uri.LocalPath);
+                return fileInfo.Exists;
+            });
+            task.Start();
+            return task.Wait(timeout) && task.Result;
+        }
+
+        private static bool VerifyFolderExists(Uri uri, int timeout) {
+            var task = new Task<bool>(() => Directory.Exists(uri.LocalPath));
+            task.Start();
+            return task.Wait(timeout) && task.Result;
+        }
+
+        /// <summary>
+        /// The config is serialized to a temp file, which is then encrypted over SysConfig.dat. The
+        /// plain temp file is deleted in the finally block even if encryption fails. Errors are
+        /// shown and logged, and the method returns false.
+        /// </summary>
+        public bool saveSysConfig() {
+            try {
+                Logger.Log("SaveSysConfig", ActualUser.ADName, "[SolutionCenterConfig]", ActualUser);
+                string plainPath = Path.GetTempFileName();
+                try {
+                    var serialiser = new XmlSerializer(typeof(SysConfig));
+                    var tw = new StreamWriter(plainPath);
+
+                    serialiser.Serialize(tw, SystemConfiguration);
+                    tw.Close();
+
+                    string key = "<CONFIG_ENCRYPTION_KEY>";
+                    string outputPath = Application.StartupPath + "\\SysConfig.dat";
+                    EncryptDecrypt.EncryptFile(plainPath, outputPath, key);
+                }
+                finally {
+                    File.Delete(plainPath);
+                }
+            }
+            catch (Exception e) {
+                MessageBox.Show("Schwerwiegender Fehler beim Speichern derSystemkonfiguration: " + e.Message, "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Logger.LogError("FatalError - Saving - SysConfig", ActualUser.ADName, "[SolutionCenterConfig]", "Msg:" + e.Message + "   Stacktrace: " + e.StackTrace, ActualUser);
+                return false;
+            }
+            return true;
+        }
+
+        private void dynamictoolStripButton_Click(object sender, EventArgs e) {
+            if (((ToolStripButton)sender).Text == "Über") {
+                var objfrmCommand = new frmInformation();
+                objfrmCommand.Show();
+            }
+            else {
+                foreach (Config configs in AllConfigs.OrderBy(o => o.ID).ToList()) {
+                    // Toolbar items carry only the config name, so the first config with that
+                    // name, by ID, is the one shown.
+                    if (configs.Name == ((ToolStripButton)sender).Text) {
+                        actualConfig = configs;
+                        CreateGUI(actualConfig);
+                        break;
+                    }
+                }
+            }
+        }
+
+        private void dynamicbutton_Click(object sender, EventArgs e) {
+            // RunProcessAsync is not awaited, so exceptions thrown inside it after it has started
+            // are not caught here.
+            ToolConfig tcx = actualConfig.GetTCbyName(((Button)sender).Name);
+            Logger.Log("ProcessExecTool", ActualUser.ADName, "[SolutionCenter]", ActualUser);
+            try {
+                RunProcessAsync(tcx.Aufruf, SystemConfiguration.ServerConfig.Servers,
+                    SystemConfiguration.ServerConfig.TimeoutInMilliseconds);
+            }
+            catch (Exception) {
+                MessageBox.Show("Der Aufruf war fehlerhaft - bitte prüfen.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        private void dynamicdokubutton_Click(object sender, EventArgs e) { //Dokumentenbutton gedrückt
+            Logger.Log("ProcessExecInfo", ActualUser.ADName, "[SolutionCenter]", ActualUser);
+            ToolConfig tcx = actualConfig.GetTCbyName(((Button)sender).Name);
+            try {
+                RunProcessAsync(tcx.AufrufInfo, SystemConfiguration.ServerConfig.Servers,
+                    SystemConfiguration.ServerConfig.TimeoutInMilliseconds);
+            }
+            catch (Exception) {
+                MessageBox.Show("Der Aufruf war fehlerhaft - bitte prüfen.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            }
+        }
+
+        private void SolutionCenter_FormClosing(object sender, FormClosingEventArgs e) {
+            // A user who failed the access check is logged as ForceLogoff rather than Logoff.
+            if (!UserProved) {
+                Logger.Log("ForceLogoff", ActualUser.ADName, "[SolutionCenter]", ActualUser);
+            }
+            else {
+                Logger.Log("Logoff", ActualUser.ADName, "[SolutionCenter]", ActualUser);
+            }
+        }
+
+        protected override void Dispose(bool disposing) {
+            if (disposing && components != null) {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent() {
+            this.components = new Container();
+            var resources = new ComponentResourceManager(typeof(SolutionCenter));
+            this.tsSolutionCenter = new ToolStrip();
+            this.ttSolutionCenter = new ToolTip(this.components);
+            this.SuspendLayout();
+            // 
+            // tsSolutionCenter
+            // 
+            this.tsSolutionCenter.AllowMerge = false;
+            this.tsSolutionCenter.BackColor = SystemColors.ControlLight;
+            this.tsSolutionCenter.Font = new Font("Calibri", 12.75F, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.tsSolutionCenter.ImageScalingSize = new Size(20, 20);
+            this.tsSolutionCenter.LayoutStyle = ToolStripLayoutStyle.HorizontalStackWithOverflow;
+            this.tsSolutionCenter.Location = new Point(0, 0);
+            this.tsSolutionCenter.Name = "tsSolutionCenter";
+            this.tsSolutionCenter.Padding = new Padding(0);
+            this.tsSolutionCenter.RenderMode = ToolStripRenderMode.Professional;
+            this.tsSolutionCenter.ShowItemToolTips = false;
+            this.tsSolutionCenter.Size = new Size(699, 25);
+            this.tsSolutionCenter.Stretch = true;
+            this.tsSolutionCenter.TabIndex = 0;
+            this.tsSolutionCenter.Text = "tsSolutionCenter";
+            // 
+            // SolutionCenter
+            // 
+            this.AutoScaleDimensions = new SizeF(144F, 144F);
+            this.AutoScaleMode = AutoScaleMode.Dpi;
+            this.AutoScroll = true;
+            this.AutoSize = true;
+            this.BackColor = Color.Silver;
+            this.ClientSize = new Size(699, 150);
+            this.Controls.Add(this.tsSolutionCenter);
+            this.Font = new Font("Calibri", 11.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
+            this.Icon = (Icon)resources.GetObject("$this.Icon");
+            this.Margin = new Padding(144, 45, 144, 45);
+            this.Name = "SolutionCenter";
+            this.StartPosition = FormStartPosition.CenterScreen;
+            this.Text = "                 © 2016     Jan Muster ";
+            this.TopMost = true;
+            this.FormClosing += SolutionCenter_FormClosing;
+            this.Load += SolutionCenter_Load;
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}
