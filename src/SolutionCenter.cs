@@ -231,7 +231,7 @@ namespace SolutionCenter {
                 Directory.CreateDirectory(@"c:\Temp");
             }
             if (File.Exists(Application.StartupPath + "\\SysConfig.dat")) {
-                string key = "<CONFIG_ENCRYPTION_KEY>";
+                string key = "CHANGEME";
                 string decryptedPath = Path.GetTempFileName();
                 try {
                     EncryptDecrypt.DecryptFile(inputPath, decryptedPath, key);
@@ -503,10 +503,10 @@ namespace SolutionCenter {
             // Web targets skip the existence check and never wait for exit; their task completes
             // at once. With a quote, the text before the first quote is the program and the text
             // between the first two quotes is the argument. For example, browser.exe "page.html"
-            // becomes program "browser.exe " with argument "page.html".
+            // becomes program "browser.exe", without surrounding spaces, with argument "page.html".
             if (fileName.Contains("www.") || fileName.Contains("http:") || fileName.Contains("https:") || fileName.Contains("ftp:") || fileName.Contains(".aspx") || fileName.Contains(".html")) {
                 if (fileName.Split('"').Count() > 1) {
-                    string exec = fileName.Split('"')[0];
+                    string exec = fileName.Split('"')[0].Trim();
                     string arg = fileName.Split('"')[1];
                     process.StartInfo = new ProcessStartInfo {
                         FileName = exec,
@@ -622,7 +622,7 @@ namespace SolutionCenter {
                     serialiser.Serialize(tw, SystemConfiguration);
                     tw.Close();
 
-                    string key = "<CONFIG_ENCRYPTION_KEY>";
+                    string key = "CHANGEME";
                     string outputPath = Application.StartupPath + "\\SysConfig.dat";
                     EncryptDecrypt.EncryptFile(plainPath, outputPath, key);
                 }
