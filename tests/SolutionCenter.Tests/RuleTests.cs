@@ -1,0 +1,69 @@
+using System.IO;
+using System.Linq;
+using SolutionCenter.DataClasses;
+using Xunit;
+using static SolutionCenter.Tests.Folder;
+
+namespace SolutionCenter.Tests {
+    /// <summary>
+    /// The rules that the jobs rest on.
+    /// </summary>
+    public class RuleTests {
+        public RuleTests() {
+            Reset();
+        }
+
+        [Fact]
+        public void Configs_come_by_ID_with_the_shared_ones_first() {
+            Write("Configs/B.xml", ConfigXml(1));
+            Write("Configs/C.xml", ConfigXml(0));
+            Write("UserConfigs/" + Login + "/A.xml", ConfigXml(1));
+
+            var configs = new SolutionCenter { ActualUser = new AccessConfiguration.AccessValue() }.DeserializeXmlToConfig();
+
+            Assert.Equal(new[] { "C", "B", "A" }, configs.Select(c => c.Name));
+        }
+
+        [Fact]
+        public void GetTCbyName_takes_the_button_name_with_either_prefix() {
+            var config = new Config();
+            var tool = new ToolConfig { Name = "Werkzeug" };
+            config.ToolConfigs.Add(tool);
+
+            Assert.Same(tool, config.GetTCbyName("Proc#Werkzeug"));
+            Assert.Same(tool, config.GetTCbyName("Doc#Werkzeug"));
+            Assert.Null(config.GetTCbyName("Proc#Fehlt"));
+        }
+
+        [Theory]
+        [InlineData(false, false, false, true, true)]
+        [InlineData(true, true, false, true, false)]
+        [InlineData(true, false, true, false, true)]
+        public void Access_protection_asks_for_AllowView_and_AllowConfig(bool protection, bool allowView, bool allowConfig, bool view, bool configure) {
+            var access = new AccessConfiguration { AccessProtectionEnabled = protection };
+            var user = new AccessConfiguration.AccessValue("Anna", "anna") { AllowView = allowView, AllowConfig = allowConfig };
+
+            Assert.Equal(view, access.ProveUser(user));
+            Assert.Equal(configure, access.ProveUserConfiguration(user));
+        }
+
+        [Theory]
+        [InlineData(BackupIntervall.alle10Minuten, 10)]
+        [InlineData(BackupIntervall.stündlich, 60)]
+        [InlineData(BackupIntervall.alle2Stunden, 120)]
+        [InlineData(BackupIntervall.täglich, 1440)]
+        [InlineData(BackupIntervall.alle2Tage, 2880)]
+        [InlineData(BackupIntervall.wöchentlich, 10080)]
+        public void Backup_runs_again_one_Intervall_later(BackupIntervall intervall, int minutes) {
+            Directory.CreateDirectory(PathOf("work/quelle"));
+            Directory.CreateDirectory(PathOf("work/ziel"));
+            var sysConfig = new SysConfig();
+            var backup = new Backup { Name = "Sicherung", Intervall = intervall, SourceDirectory = PathOf("work/quelle"), DestinationDirectory = PathOf("work/ziel") };
+            sysConfig.BackupConfig.Backups.Add(backup);
+
+            Assert.True(backup.ProcessBackup(sysConfig));
+
+            Assert.Equal(minutes, (backup.NextExecution - backup.LastExecution.Value).TotalMinutes, 2);
+        }
+    }
+}
