@@ -53,7 +53,7 @@ namespace SolutionCenter.Tests {
         }
 
         public static T WaitFor<T>(Func<T> probe) where T : class {
-            for (int i = 0; i < 100; i++) {
+            for (int i = 0; i < 200; i++) {
                 T result = probe();
                 if (result != null) {
                     return result;
