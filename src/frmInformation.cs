@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -9,7 +8,6 @@ namespace SolutionCenter {
     /// Shows the information about the program: its name and version.
     /// </summary>
     public class frmInformation : Form {
-        private IContainer components;
         private Label lblInformation;
         private Button btnOk;
 
@@ -24,15 +22,7 @@ namespace SolutionCenter {
             Close();
         }
 
-        protected override void Dispose(bool disposing) {
-            if (disposing && components != null) {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         private void InitializeComponent() {
-            this.components = new Container();
             this.lblInformation = new Label();
             this.btnOk = new Button();
             this.SuspendLayout();

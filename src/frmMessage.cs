@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -9,7 +8,6 @@ namespace SolutionCenter {
     /// Shows the administrator's message, the text of the file s.msg beside the program.
     /// </summary>
     public class frmMessage : Form {
-        private IContainer components;
         private TextBox txtMessage;
         private Button btnSchliessen;
 
@@ -23,15 +21,7 @@ namespace SolutionCenter {
             Close();
         }
 
-        protected override void Dispose(bool disposing) {
-            if (disposing && components != null) {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
         private void InitializeComponent() {
-            this.components = new Container();
             this.txtMessage = new TextBox();
             this.btnSchliessen = new Button();
             this.SuspendLayout();
