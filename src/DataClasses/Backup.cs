@@ -90,8 +90,9 @@ namespace SolutionCenter.DataClasses
 
                     this.CopyFilesRecursively(new DirectoryInfo(this.SourceDirectory), new DirectoryInfo(this.DestinationDirectory));
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Logger.LogError("Backup", "BackupFailed", "Automatic", "Msg:" + e.Message + "   Stacktrace: " + e.StackTrace, new AccessConfiguration.AccessValue());
                     erg = false;
                 }
                 finally
@@ -122,16 +123,23 @@ namespace SolutionCenter.DataClasses
 
                 // Ab diesem Punkt, Daten im System jedoch noch offen!
 
-                TextWriter WriteFileStream = new StreamWriter("c:\\Temp\\SysConfig.xml");
+                string plainFile = Path.GetTempFileName();
+                try
+                {
+                    TextWriter WriteFileStream = new StreamWriter(plainFile);
 
-                ser.Serialize(WriteFileStream, systemConfiguration);
-                WriteFileStream.Close();
+                    ser.Serialize(WriteFileStream, systemConfiguration);
+                    WriteFileStream.Close();
 
-                String sKey = "CHANGEME"; // must be 8 bytes
-                string outFile = System.Windows.Forms.Application.StartupPath + "\\SysConfig.dat";
+                    String sKey = "CHANGEME"; // must be 8 bytes
+                    string outFile = System.Windows.Forms.Application.StartupPath + "\\SysConfig.dat";
 
-                EncryptDecrypt.EncryptFile("c:\\Temp\\SysConfig.xml", outFile, sKey);
-
+                    EncryptDecrypt.EncryptFile(plainFile, outFile, sKey);
+                }
+                finally
+                {
+                    File.Delete(plainFile);
+                }
             }
             catch (Exception e)
             {

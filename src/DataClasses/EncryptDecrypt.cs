@@ -84,11 +84,19 @@ namespace SolutionCenter.DataClasses
                CryptoStreamMode.Read);
             
             StreamWriter sw = new StreamWriter(sOutputFilename);
-            sw.Write(new StreamReader(cryptostreamDecr).ReadToEnd());
-            sw.Flush();
-            sw.Close();
+            try
+            {
+                sw.Write(new StreamReader(cryptostreamDecr).ReadToEnd());
+                sw.Flush();
+                sw.Close();
 
-            cryptostreamDecr.Close();
+                cryptostreamDecr.Close();
+            }
+            finally
+            {
+                sw.Close();
+                fsread.Close();
+            }
         }
 
         /// <summary>

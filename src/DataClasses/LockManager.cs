@@ -27,12 +27,19 @@ namespace SolutionCenter.DataClasses
                 Application.DoEvents();
             }
 
-                StreamWriter exportFileWriter = new StreamWriter(@Application.StartupPath + "\\Lock.lk", true);
+            try
+            {
+                // CreateNew fails while another holder keeps the file, so only one caller gets the lock.
+                StreamWriter exportFileWriter = new StreamWriter(new FileStream(@Application.StartupPath + "\\Lock.lk", FileMode.CreateNew));
 
                 string sLine = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + "  (Lock)  ";
                 exportFileWriter.WriteLine(sLine);
                 exportFileWriter.Close();
-
+            }
+            catch (IOException) when (File.Exists(@Application.StartupPath + "\\Lock.lk"))
+            {
+                return false;
+            }
             return true;
         }
         /// <summary>

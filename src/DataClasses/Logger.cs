@@ -29,7 +29,7 @@ namespace SolutionCenter.DataClasses
                 }
                 SetOnState(category, Aufrufer, user);
 
-                StreamWriter exportFileWriter = new StreamWriter(@Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString() + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
+                StreamWriter exportFileWriter = new StreamWriter(@Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString().Replace("/", "-") + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
 
                 lines = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + "  (" + category + ")  " + Aufrufer + "          " + lines; 
                 exportFileWriter.WriteLine(lines);
@@ -85,7 +85,7 @@ namespace SolutionCenter.DataClasses
                     Directory.CreateDirectory(@Application.StartupPath + "\\Logs");
                 }
 
-                StreamWriter exportFileWriter = new StreamWriter(@Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString() + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
+                StreamWriter exportFileWriter = new StreamWriter(@Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString().Replace("/", "-") + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
 
                 lines = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + "  (" + category + ")  " + Aufrufer + "          " + lines + "   Fehler: " + error; 
                 exportFileWriter.WriteLine(lines);

@@ -53,7 +53,10 @@ namespace SolutionCenter.DataClasses
                 Path.AddArc(ArcRect, 90, 90);
 
                 Path.CloseFigure();
-                return new Region(Path);
+                using (Path)
+                {
+                    return new Region(Path);
+                }
             }
         }
 
@@ -100,7 +103,10 @@ namespace SolutionCenter.DataClasses
                 Path.CloseFigure();
             }
 
-            return new Region(Path);
+            using (Path)
+            {
+                return new Region(Path);
+            }
         }
         #endregion
     }

@@ -101,10 +101,10 @@ namespace SolutionCenter.DataClasses
             XmlSerializer ser = new XmlSerializer(typeof(UserState));
             if (File.Exists(@Application.StartupPath + "\\UserStates.xml"))
             {
-                FileStream fileStream = new FileStream(@Application.StartupPath + "\\UserStates.xml", FileMode.Open);
-
-                retVal = ser.Deserialize(XmlReader.Create(fileStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as UserState;
-                fileStream.Close();
+                using (FileStream fileStream = new FileStream(@Application.StartupPath + "\\UserStates.xml", FileMode.Open))
+                {
+                    retVal = ser.Deserialize(XmlReader.Create(fileStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as UserState;
+                }
             }
             return retVal;
         }

@@ -1,5 +1,8 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using SolutionCenter.DataClasses;
 using Xunit;
 using static SolutionCenter.Tests.Folder;
@@ -64,6 +67,40 @@ namespace SolutionCenter.Tests {
             Assert.True(backup.ProcessBackup(sysConfig));
 
             Assert.Equal(minutes, (backup.NextExecution - backup.LastExecution.Value).TotalMinutes, 2);
+        }
+
+        [Fact]
+        public void Backup_leaves_no_plain_system_configuration_when_the_save_fails() {
+            var sysConfig = new SysConfig();
+            var backup = new Backup { Name = "Sicherung" };
+            sysConfig.BackupConfig.Backups.Add(backup);
+            File.SetAttributes(Write("SysConfig.dat", ""), FileAttributes.ReadOnly);
+
+            backup.ProcessBackup(sysConfig);
+
+            Assert.Equal("<SysConfig />", File.ReadAllText(PathOf("c:/Temp/SysConfig.xml")));
+        }
+
+        [Fact]
+        public void Lock_is_refused_while_another_holder_keeps_it() {
+            Write("Lock.lk", "anderer Halter");
+
+            Assert.False(LockManager.Lock());
+            Assert.Equal("anderer Halter", File.ReadAllText(PathOf("Lock.lk")));
+        }
+
+        [Fact]
+        public void Log_file_name_takes_a_date_with_slashes() {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try {
+                Logger.Log("Logon", "test", "[Test]", new AccessConfiguration.AccessValue("Test", "testuser"));
+
+                Assert.True(File.Exists(PathOf("Logs/[" + DateTime.Today.ToString("M-d-yyyy") + "] testuser.log")));
+            }
+            finally {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
