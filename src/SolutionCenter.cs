@@ -34,11 +34,11 @@ namespace SolutionCenter {
 
         private static void OnTimedEventForCommand(Object source, ElapsedEventArgs e) {
             // This handler runs on a thread-pool thread, because the timer has no synchronizing
-            // object. The name match also catches this process itself, so every running
-            // SolutionCenter instance on the machine is killed when s.upd exists.
+            // object. Every other SolutionCenter instance on the machine is killed when s.upd
+            // exists; this one shows the message and then exits.
             if (File.Exists(Application.StartupPath + "\\s.upd")) {
                 foreach (Process p in Process.GetProcesses()) {
-                    if (p.ProcessName.Contains("SolutionCenter")) {
+                    if (p.ProcessName.Contains("SolutionCenter") && p.Id != Process.GetCurrentProcess().Id) {
                         p.Kill();
                     }
                 }
@@ -74,8 +74,8 @@ namespace SolutionCenter {
                     bu.ProcessBackup(config);
                 }
             }
-            catch (Exception) {
-                // ignored
+            catch (Exception f) {
+                Logger.LogError("FatalError", "Backup", "[SolutionCenter]", "Msg:" + f.Message + "   Stacktrace: " + f.StackTrace, new DataClasses.AccessConfiguration.AccessValue());
             }
         }
 
@@ -238,18 +238,20 @@ namespace SolutionCenter {
                     
 
                     var serialiser = new XmlSerializer(typeof(SysConfig));
-                    var filestream = new FileStream(decryptedPath, FileMode.Open);
-                    sysConf = serialiser.Deserialize(filestream) as SysConfig;
-                    filestream.Close();
+                    using (var filestream = new FileStream(decryptedPath, FileMode.Open)) {
+                        sysConf = serialiser.Deserialize(filestream) as SysConfig;
+                        filestream.Close();
+                    }
                 }
                 finally {
                     File.Delete(decryptedPath);
                 }
             } else {
                 var serialiser = new XmlSerializer(typeof(SysConfig));
-                var filestream = new FileStream(outputPath, FileMode.Open);
-                sysConf = serialiser.Deserialize(filestream) as SysConfig;
-                filestream.Close();
+                using (var filestream = new FileStream(outputPath, FileMode.Open, FileAccess.Read)) {
+                    sysConf = serialiser.Deserialize(filestream) as SysConfig;
+                    filestream.Close();
+                }
             }
             return sysConf;
         }
@@ -269,37 +271,39 @@ namespace SolutionCenter {
                 Directory.CreateDirectory(Application.StartupPath + "\\UserConfigs\\" + ActualUser.ADName);
             }
             foreach (string path in Directory.EnumerateFiles(Application.StartupPath + "\\Configs", "*.xml")) {
-                var filestream = new FileStream(path, FileMode.Open);
-
-                var loadedConfig = serialiser.Deserialize(filestream) as Config;
-                FileInfo fi = new FileInfo(path);
-                // The display name is the file name with ".xml" removed; the value stored in the
-                // XML is overwritten.
-                loadedConfig.Name = fi.Name.Replace(".xml", "");
-                filestream.Close();
-                loadedConfigs.Add(loadedConfig);
+                using (var filestream = new FileStream(path, FileMode.Open, FileAccess.Read)) {
+                    var loadedConfig = serialiser.Deserialize(filestream) as Config;
+                    FileInfo fi = new FileInfo(path);
+                    // The display name is the file name with ".xml" removed; the value stored in the
+                    // XML is overwritten.
+                    loadedConfig.Name = fi.Name.Replace(".xml", "");
+                    filestream.Close();
+                    loadedConfigs.Add(loadedConfig);
+                }
             }
             foreach (string path in Directory.EnumerateFiles(Application.StartupPath + "\\UserConfigs\\" + ActualUser.ADName, "*.xml")) {
-                var filestream = new FileStream(path, FileMode.Open);
-
-                var loadedConfig = serialiser.Deserialize(filestream) as Config;
-                FileInfo fi = new FileInfo(path);
-                loadedConfig.Name = fi.Name.Replace(".xml", "");
-                filestream.Close();
-                loadedConfigs.Add(loadedConfig);
+                using (var filestream = new FileStream(path, FileMode.Open, FileAccess.Read)) {
+                    var loadedConfig = serialiser.Deserialize(filestream) as Config;
+                    FileInfo fi = new FileInfo(path);
+                    loadedConfig.Name = fi.Name.Replace(".xml", "");
+                    filestream.Close();
+                    loadedConfigs.Add(loadedConfig);
+                }
             }
             // Callers take element 0 as the start configuration, so the lowest ID opens first.
             return loadedConfigs.OrderBy(o => o.ID).ToList();
         }
 
         /// <summary>
-        /// Rebuilds the whole window for one config. All controls except the ToolStrip are removed,
-        /// walking backwards so that RemoveAt does not shift indices still to be visited.
+        /// Rebuilds the whole window for one config. All controls except the ToolStrip lose their
+        /// tooltip and are disposed, which removes them, walking backwards so that the removal does
+        /// not shift indices still to be visited.
         /// </summary>
         private void CreateGUI(Config config) {
             for (int i = Controls.Count - 1; i >= 0; i--) {
                 if (Controls[i].GetType() != typeof(ToolStrip)) {
-                    Controls.RemoveAt(i);
+                    ttSolutionCenter.SetToolTip(Controls[i], null);
+                    Controls[i].Dispose();
                 }
             }
 
@@ -372,7 +376,7 @@ namespace SolutionCenter {
                 // count toward btnmaxY.
                 if (tc.DokuButtonSichtbar) {
                     if (btnmaxY < (btn_Doc_rrrect.Top + btn_Doc_rrrect.Height)) {
-                        btnmaxY += btn_Doc_rrrect.Height;
+                        btnmaxY = btn_Doc_rrrect.Top + btn_Doc_rrrect.Height;
                     }
                     try {
                         btn_Doc_rrrect.BackColor = ColorTranslator.FromHtml(tc.HintergrundFarbeInfo);

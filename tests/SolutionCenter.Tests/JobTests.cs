@@ -171,10 +171,14 @@ namespace SolutionCenter.Tests {
             return tick;
         }
 
+        /// <summary>
+        /// With s.upd the program stays until its message is confirmed; under Mono the names of
+        /// other processes are "mono-sgen", so it can't end other instances here.
+        /// </summary>
         [Theory]
-        [InlineData("s.upd")]
-        [InlineData("UserConfigs/_")]
-        public void Admin_file_ends_the_running_program(string file) {
+        [InlineData("s.upd", false)]
+        [InlineData("UserConfigs/_", true)]
+        public void Admin_file_ends_the_running_program(string file, bool endsAtOnce) {
             // A folder of its own, so that the windows of this test run don't see the file. It is
             // kept between runs: the folder "c:\Temp" that the program makes there can't be deleted
             // under MONO_IOMAP.
@@ -190,7 +194,8 @@ namespace SolutionCenter.Tests {
                 Assert.NotNull(WaitFor(() => File.Exists(dir + "/UserStates.xml") ? "" : null));
                 File.WriteAllText(Path.Combine(dir, file), "");
 
-                Assert.True(program.WaitForExit(30000));
+                // The program looks every 10 s.
+                Assert.Equal(endsAtOnce, program.WaitForExit(endsAtOnce ? 30000 : 12000));
             }
             finally {
                 if (!program.HasExited) {

@@ -18,7 +18,8 @@ namespace SolutionCenter.Tests {
 
         [Fact]
         public void Configs_come_by_ID_with_the_shared_ones_first() {
-            Write("Configs/B.xml", ConfigXml(1));
+            // Read-only, as a config folder that only the administrator may change.
+            File.SetAttributes(Write("Configs/B.xml", ConfigXml(1)), FileAttributes.ReadOnly);
             Write("Configs/C.xml", ConfigXml(0));
             Write("UserConfigs/" + Login + "/A.xml", ConfigXml(1));
 
