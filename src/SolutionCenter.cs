@@ -240,7 +240,6 @@ namespace SolutionCenter {
                     var serialiser = new XmlSerializer(typeof(SysConfig));
                     using (var filestream = new FileStream(decryptedPath, FileMode.Open)) {
                         sysConf = serialiser.Deserialize(filestream) as SysConfig;
-                        filestream.Close();
                     }
                 }
                 finally {
@@ -250,7 +249,6 @@ namespace SolutionCenter {
                 var serialiser = new XmlSerializer(typeof(SysConfig));
                 using (var filestream = new FileStream(outputPath, FileMode.Open, FileAccess.Read)) {
                     sysConf = serialiser.Deserialize(filestream) as SysConfig;
-                    filestream.Close();
                 }
             }
             return sysConf;
@@ -277,7 +275,6 @@ namespace SolutionCenter {
                     // The display name is the file name with ".xml" removed; the value stored in the
                     // XML is overwritten.
                     loadedConfig.Name = fi.Name.Replace(".xml", "");
-                    filestream.Close();
                     loadedConfigs.Add(loadedConfig);
                 }
             }
@@ -286,7 +283,6 @@ namespace SolutionCenter {
                     var loadedConfig = serialiser.Deserialize(filestream) as Config;
                     FileInfo fi = new FileInfo(path);
                     loadedConfig.Name = fi.Name.Replace(".xml", "");
-                    filestream.Close();
                     loadedConfigs.Add(loadedConfig);
                 }
             }

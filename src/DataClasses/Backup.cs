@@ -114,11 +114,6 @@ namespace SolutionCenter.DataClasses
         {
             try
             {
-
-                if (!Directory.Exists("c:\\Temp"))
-                {
-                    Directory.CreateDirectory("c:\\Temp");
-                }
                 XmlSerializer ser = new XmlSerializer(typeof(SysConfig));
 
                 // Ab diesem Punkt, Daten im System jedoch noch offen!

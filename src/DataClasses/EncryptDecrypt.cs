@@ -88,7 +88,6 @@ namespace SolutionCenter.DataClasses
             {
                 sw.Write(new StreamReader(cryptostreamDecr).ReadToEnd());
                 sw.Flush();
-                sw.Close();
 
                 cryptostreamDecr.Close();
             }
