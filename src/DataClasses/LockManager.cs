@@ -19,7 +19,7 @@ namespace SolutionCenter.DataClasses
         {
             for (int i = 0; i < 30; i++)
             {
-                if (!File.Exists(@Application.StartupPath + "\\Lock.lk"))
+                if (!File.Exists(Application.StartupPath + "\\Lock.lk"))
                 {
                     break;
                 }
@@ -30,13 +30,13 @@ namespace SolutionCenter.DataClasses
             try
             {
                 // CreateNew fails while another holder keeps the file, so only one caller gets the lock.
-                StreamWriter exportFileWriter = new StreamWriter(new FileStream(@Application.StartupPath + "\\Lock.lk", FileMode.CreateNew));
+                StreamWriter exportFileWriter = new StreamWriter(new FileStream(Application.StartupPath + "\\Lock.lk", FileMode.CreateNew));
 
                 string sLine = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + "  (Lock)  ";
                 exportFileWriter.WriteLine(sLine);
                 exportFileWriter.Close();
             }
-            catch (IOException) when (File.Exists(@Application.StartupPath + "\\Lock.lk"))
+            catch (IOException) when (File.Exists(Application.StartupPath + "\\Lock.lk"))
             {
                 return false;
             }
@@ -53,7 +53,7 @@ namespace SolutionCenter.DataClasses
             {
                 try
                 {
-                    File.Delete(@Application.StartupPath + "\\Lock.lk");
+                    File.Delete(Application.StartupPath + "\\Lock.lk");
                     breakDelete = false;
                 }
                 catch (Exception)

@@ -23,13 +23,13 @@ namespace SolutionCenter.DataClasses
         {
             try
             {
-                if (!Directory.Exists(@Application.StartupPath + "\\Logs"))
+                if (!Directory.Exists(Application.StartupPath + "\\Logs"))
                 {
-                    Directory.CreateDirectory(@Application.StartupPath + "\\Logs");
+                    Directory.CreateDirectory(Application.StartupPath + "\\Logs");
                 }
                 SetOnState(category, Aufrufer, user);
 
-                StreamWriter exportFileWriter = new StreamWriter(@Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString().Replace("/", "-") + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
+                StreamWriter exportFileWriter = new StreamWriter(Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString().Replace("/", "-") + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
 
                 lines = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + "  (" + category + ")  " + Aufrufer + "          " + lines; 
                 exportFileWriter.WriteLine(lines);
@@ -80,12 +80,12 @@ namespace SolutionCenter.DataClasses
         {
             try
 	        {
-                if (!Directory.Exists(@Application.StartupPath + "\\Logs"))
+                if (!Directory.Exists(Application.StartupPath + "\\Logs"))
                 {
-                    Directory.CreateDirectory(@Application.StartupPath + "\\Logs");
+                    Directory.CreateDirectory(Application.StartupPath + "\\Logs");
                 }
 
-                StreamWriter exportFileWriter = new StreamWriter(@Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString().Replace("/", "-") + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
+                StreamWriter exportFileWriter = new StreamWriter(Application.StartupPath + "\\Logs\\[" + DateTime.Today.ToShortDateString().Replace("/", "-") + "] " + user.ADName.Replace(@"\", "-") + ".log", true);
 
                 lines = DateTime.Today.ToShortDateString() + " " + DateTime.Now.ToShortTimeString() + "  (" + category + ")  " + Aufrufer + "          " + lines + "   Fehler: " + error; 
                 exportFileWriter.WriteLine(lines);

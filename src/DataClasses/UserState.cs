@@ -99,9 +99,9 @@ namespace SolutionCenter.DataClasses
             UserState retVal = new UserState();
 
             XmlSerializer ser = new XmlSerializer(typeof(UserState));
-            if (File.Exists(@Application.StartupPath + "\\UserStates.xml"))
+            if (File.Exists(Application.StartupPath + "\\UserStates.xml"))
             {
-                using (FileStream fileStream = new FileStream(@Application.StartupPath + "\\UserStates.xml", FileMode.Open))
+                using (FileStream fileStream = new FileStream(Application.StartupPath + "\\UserStates.xml", FileMode.Open))
                 {
                     retVal = ser.Deserialize(XmlReader.Create(fileStream, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null })) as UserState;
                 }
@@ -118,7 +118,7 @@ namespace SolutionCenter.DataClasses
             try
             {
                 XmlSerializer ser = new XmlSerializer(typeof(UserState));
-                TextWriter WriteFileStream = new StreamWriter(@Application.StartupPath + "\\UserStates.xml");
+                TextWriter WriteFileStream = new StreamWriter(Application.StartupPath + "\\UserStates.xml");
 
                 ser.Serialize(WriteFileStream, this);
                 WriteFileStream.Close();
