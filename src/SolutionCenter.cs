@@ -50,8 +50,8 @@ namespace SolutionCenter {
             // first tick. After that it is shown again only when its last write time changes.
             if (File.Exists(Application.StartupPath + "\\s.msg") && MessageTimestamp != File.GetLastWriteTime(Application.StartupPath + "\\s.msg")) {
                 MessageTimestamp = File.GetLastWriteTime(Application.StartupPath + "\\s.msg");
-                var objfrmCommand = new frmMessage();
-                objfrmCommand.ShowDialog();
+                var messageForm = new frmMessage();
+                messageForm.ShowDialog();
             }
 
             // A file named "_" in UserConfigs ends all instances the same way as s.upd, but
@@ -70,8 +70,8 @@ namespace SolutionCenter {
             try {
                 SysConfig config = new SysConfig();
                 config = DeserializeXmlToSysConfig();
-                foreach (var bu in config.BackupConfig.Backups) {
-                    bu.ProcessBackup(config);
+                foreach (var backup in config.BackupConfig.Backups) {
+                    backup.ProcessBackup(config);
                 }
             }
             catch (Exception f) {
@@ -88,39 +88,39 @@ namespace SolutionCenter {
         public static DateTime MessageTimestamp { get; set; }
 
         private void SolutionCenter_Load(object sender, EventArgs e) {
-            var timerp = new System.Timers.Timer();
-            timerp.Elapsed += OnTimedEventForCommand;
-            timerp.Interval = 10 * 1000;
-            timerp.Enabled = true;
+            var commandTimer = new System.Timers.Timer();
+            commandTimer.Elapsed += OnTimedEventForCommand;
+            commandTimer.Interval = 10 * 1000;
+            commandTimer.Enabled = true;
             ActualUser = new DataClasses.AccessConfiguration.AccessValue();
 
-            string User = ActualUser.ADName;
+            string loginName = ActualUser.ADName;
 
             try {
                 AllConfigs = DeserializeXmlToConfig();
                 SystemConfiguration = DeserializeXmlToSysConfig();
 
                 if (SystemConfiguration.BackupConfig.BackUpManagerEnabled) {
-                    var timer = new System.Timers.Timer();
-                    timer.Elapsed += OnTimedEventForBackup;
+                    var backupTimer = new System.Timers.Timer();
+                    backupTimer.Elapsed += OnTimedEventForBackup;
                     var r = new Random();
                     // Random.Next excludes the upper bound, so the interval is 300000 to 539999 ms
                     // (5 to just under 9 minutes). Instances started together therefore run their
                     // backups at different times. The timer repeats at this interval.
-                    timer.Interval = r.Next(5 * 60000, 9 * 60000);
-                    timer.Enabled = true;
+                    backupTimer.Interval = r.Next(5 * 60000, 9 * 60000);
+                    backupTimer.Enabled = true;
                 }
-                bool kl = false;
-                String user = ActualUser.ADName.ToLower();
+                bool userFound = false;
+                String accountName = ActualUser.ADName.ToLower();
                 if (ActualUser.ADName.Contains('\\')) {
-                    user = ActualUser.ADName.Split('\\')[1].ToLower();
+                    accountName = ActualUser.ADName.Split('\\')[1].ToLower();
                 }
                 foreach (var u in SystemConfiguration.AccessConfig.AccessValues) {
                     // Entries are matched by account name only, ignoring case and any domain
                     // prefix. "DOMAIN\User" and "user" match the same entry. An ADName of 4
-                    // characters or fewer never matches, so such a user ends with kl == false.
-                    if (ActualUser.ADName.Length > 4 && u.ADName != null && AccountName(u.ADName) == user) {
-                        kl = true;
+                    // characters or fewer never matches, so such a user ends with userFound == false.
+                    if (ActualUser.ADName.Length > 4 && u.ADName != null && AccountName(u.ADName) == accountName) {
+                        userFound = true;
                         ActualUser = u;
                         break;
                     }
@@ -130,21 +130,21 @@ namespace SolutionCenter {
                 // "Unbekannt". The lookup is repeated so that ActualUser refers to the instance
                 // stored in the list. The entry is saved only if the lock is obtained, and UnLock
                 // runs either way.
-                if (SystemConfiguration.AccessConfig.AccessProtectionEnabled == false && kl == false) {
+                if (SystemConfiguration.AccessConfig.AccessProtectionEnabled == false && userFound == false) {
                     var neuAccess = new DataClasses.AccessConfiguration.AccessValue();
                     neuAccess.ADName = ActualUser.ADName;
                     neuAccess.AllowConfig = false;
                     neuAccess.AllowView = true;
                     neuAccess.Name = "Unbekannt";
                     SystemConfiguration.AccessConfig.AccessValues.Add(neuAccess);
-                    user = ActualUser.ADName.ToLower();
+                    accountName = ActualUser.ADName.ToLower();
                     if (ActualUser.ADName.Contains('\\')) {
-                        user = ActualUser.ADName.Split('\\')[1].ToLower();
+                        accountName = ActualUser.ADName.Split('\\')[1].ToLower();
                     }
                     foreach (var u in SystemConfiguration.AccessConfig.AccessValues) {
-                        if (ActualUser.ADName.Length > 4 && u.ADName != null && AccountName(u.ADName) == user) {
+                        if (ActualUser.ADName.Length > 4 && u.ADName != null && AccountName(u.ADName) == accountName) {
                             ActualUser = u;
-                            kl = true;
+                            userFound = true;
                             break;
                         }
                     }
@@ -156,7 +156,7 @@ namespace SolutionCenter {
 
                 // Login is refused both when ProveUser rejects the entry and when no matching
                 // entry exists.
-                if (SystemConfiguration.AccessConfig.ProveUser(ActualUser) == false || kl == false) {
+                if (SystemConfiguration.AccessConfig.ProveUser(ActualUser) == false || userFound == false) {
                     UserProved = false;
                     MessageBox.Show("Die Anmeldung wurde verweigert. Bitte melden Sie sich bei Ihrem Administrator.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     Application.Exit();
@@ -200,7 +200,7 @@ namespace SolutionCenter {
                 MessageBox.Show("HintergrundFarbe nicht korrekt gesetzt", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 BackColor = Color.DarkTurquoise;
             }
-            this.Text = "User: " + User + "  -   " + ActualUser.Name + "      SolutionCenter " +
+            this.Text = "User: " + loginName + "  -   " + ActualUser.Name + "      SolutionCenter " +
                           string.Format("Version {0}", Assembly.GetExecutingAssembly().GetName().Version)
                               .Replace("Version", "") + this.Text;
         }
@@ -303,107 +303,107 @@ namespace SolutionCenter {
                 }
             }
 
-            var rrrect = new RoundedRectangleRegion();
-            var round = 10;
+            var roundedRectangleRegion = new RoundedRectangleRegion();
+            var radius = 10;
 
             var initX = 5;
             var initY = 35;
             int btnmaxY = initY;
             foreach (var tc in config.ToolConfigs.OrderBy(o => o.ID).ToList()) {
                 //Button erstellen
-                var btn_rrrect = new Button();
-                btn_rrrect.Width = tc.Breite;
-                btn_rrrect.Height = tc.Hoehe;
-                btn_rrrect.Text = tc.Name;
+                var btnTool = new Button();
+                btnTool.Width = tc.Breite;
+                btnTool.Height = tc.Hoehe;
+                btnTool.Text = tc.Name;
                 // The "Proc#" and "Doc#" prefixes let buttons from the same ToolConfig have
                 // distinct control names. The click handlers pass this full name to GetTCbyName.
-                btn_rrrect.Name = "Proc#" + tc.Name;
+                btnTool.Name = "Proc#" + tc.Name;
                 if (tc.TooltipVisible && tc.Tooltip != null && tc.Tooltip != "") {
-                    ttSolutionCenter.SetToolTip(btn_rrrect, tc.Tooltip);
+                    ttSolutionCenter.SetToolTip(btnTool, tc.Tooltip);
                 }
-                btn_rrrect.Click += dynamicbutton_Click;
-                btn_rrrect.Left = initX;
-                btn_rrrect.Top = initY;
+                btnTool.Click += dynamicbutton_Click;
+                btnTool.Left = initX;
+                btnTool.Top = initY;
                 try {
-                    btn_rrrect.BackColor = ColorTranslator.FromHtml(tc.HintergrundFarbe);
-                    btn_rrrect.ForeColor = ColorTranslator.FromHtml(tc.SchriftFarbe);
+                    btnTool.BackColor = ColorTranslator.FromHtml(tc.HintergrundFarbe);
+                    btnTool.ForeColor = ColorTranslator.FromHtml(tc.SchriftFarbe);
                 }
                 catch (Exception) {
-                    btn_rrrect.BackColor = Color.DarkBlue;
-                    btn_rrrect.ForeColor = Color.White;
+                    btnTool.BackColor = Color.DarkBlue;
+                    btnTool.ForeColor = Color.White;
                 }
-                btn_rrrect.FlatStyle = FlatStyle.Flat;
-                btn_rrrect.FlatAppearance.BorderColor = ColorTranslator.FromHtml(tc.Rahmenfarbe);
-                btn_rrrect.FlatAppearance.BorderSize = 1;
-                btn_rrrect.FlatAppearance.MouseOverBackColor = ColorTranslator.FromHtml(tc.HoverFarbe);
-                btn_rrrect.FlatAppearance.CheckedBackColor = Color.Transparent;
-                btn_rrrect.FlatAppearance.MouseDownBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
+                btnTool.FlatStyle = FlatStyle.Flat;
+                btnTool.FlatAppearance.BorderColor = ColorTranslator.FromHtml(tc.Rahmenfarbe);
+                btnTool.FlatAppearance.BorderSize = 1;
+                btnTool.FlatAppearance.MouseOverBackColor = ColorTranslator.FromHtml(tc.HoverFarbe);
+                btnTool.FlatAppearance.CheckedBackColor = Color.Transparent;
+                btnTool.FlatAppearance.MouseDownBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
 
                 // The rounded region is built from the size set above, with a radius of 10, so
                 // width and height must be assigned before this line.
-                btn_rrrect.Region = rrrect.GetRoundedRect(new RectangleF(btn_rrrect.ClientRectangle.Left, btn_rrrect.ClientRectangle.Top,
-                    btn_rrrect.ClientRectangle.Width, btn_rrrect.ClientRectangle.Height), round);
+                btnTool.Region = roundedRectangleRegion.GetRoundedRect(new RectangleF(btnTool.ClientRectangle.Left, btnTool.ClientRectangle.Top,
+                    btnTool.ClientRectangle.Width, btnTool.ClientRectangle.Height), radius);
 
-                Controls.Add(btn_rrrect);
+                Controls.Add(btnTool);
                 //Button erstellen Ende
                 //Doku-Button erstellen
-                var btn_Doc_rrrect = new Button();
+                var btnDoku = new Button();
 
                 if (tc.NameInfo != null && tc.NameInfo != "") {
-                    btn_Doc_rrrect.Text = tc.NameInfo;
+                    btnDoku.Text = tc.NameInfo;
                 }
                 else {
-                    btn_Doc_rrrect.Text = "Doku";
+                    btnDoku.Text = "Doku";
                 }
-                btn_Doc_rrrect.Name = "Doc#" + tc.Name;
-                btn_Doc_rrrect.Click += dynamicdokubutton_Click;
-                btn_Doc_rrrect.Width = btn_rrrect.Width;
-                btn_Doc_rrrect.Height = tc.HoeheInfo;
-                btn_Doc_rrrect.Left = initX;
+                btnDoku.Name = "Doc#" + tc.Name;
+                btnDoku.Click += dynamicdokubutton_Click;
+                btnDoku.Width = btnTool.Width;
+                btnDoku.Height = tc.HoeheInfo;
+                btnDoku.Left = initX;
                 // The info button sits 4 px below the tool button and shares its width. For
                 // example, with Hoehe 60 and initY 35 its Top is 99.
-                btn_Doc_rrrect.Top = initY + 4 + btn_rrrect.Height;
+                btnDoku.Top = initY + 4 + btnTool.Height;
                 // btnmaxY tracks the lowest bottom edge reached by any column and later becomes
                 // the form height.
-                if (btnmaxY < btn_Doc_rrrect.Top) {
-                    btnmaxY = btn_Doc_rrrect.Top;
+                if (btnmaxY < btnDoku.Top) {
+                    btnmaxY = btnDoku.Top;
                 }
                 // The info button is added only when it is visible, and only then does its height
                 // count toward btnmaxY.
                 if (tc.DokuButtonSichtbar) {
-                    if (btnmaxY < (btn_Doc_rrrect.Top + btn_Doc_rrrect.Height)) {
-                        btnmaxY = btn_Doc_rrrect.Top + btn_Doc_rrrect.Height;
+                    if (btnmaxY < (btnDoku.Top + btnDoku.Height)) {
+                        btnmaxY = btnDoku.Top + btnDoku.Height;
                     }
                     try {
-                        btn_Doc_rrrect.BackColor = ColorTranslator.FromHtml(tc.HintergrundFarbeInfo);
-                        btn_Doc_rrrect.ForeColor = ColorTranslator.FromHtml(tc.SchriftFarbeInfo);
+                        btnDoku.BackColor = ColorTranslator.FromHtml(tc.HintergrundFarbeInfo);
+                        btnDoku.ForeColor = ColorTranslator.FromHtml(tc.SchriftFarbeInfo);
                     }
                     catch (Exception) {
-                        btn_Doc_rrrect.BackColor = Color.Green;
+                        btnDoku.BackColor = Color.Green;
                     }
 
                     if (tc.DokuButtonSichtbar == false) {
-                        btn_Doc_rrrect.Visible = false;
+                        btnDoku.Visible = false;
                     }
-                    btn_Doc_rrrect.FlatStyle = FlatStyle.Flat;
-                    btn_Doc_rrrect.FlatAppearance.BorderColor = ColorTranslator.FromHtml(tc.RahmenfarbeInfo);
-                    btn_Doc_rrrect.FlatAppearance.BorderSize = 1;
-                    btn_Doc_rrrect.FlatAppearance.MouseOverBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
-                    btn_Doc_rrrect.FlatAppearance.CheckedBackColor = Color.Transparent;
-                    btn_Doc_rrrect.FlatAppearance.MouseDownBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
+                    btnDoku.FlatStyle = FlatStyle.Flat;
+                    btnDoku.FlatAppearance.BorderColor = ColorTranslator.FromHtml(tc.RahmenfarbeInfo);
+                    btnDoku.FlatAppearance.BorderSize = 1;
+                    btnDoku.FlatAppearance.MouseOverBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
+                    btnDoku.FlatAppearance.CheckedBackColor = Color.Transparent;
+                    btnDoku.FlatAppearance.MouseDownBackColor = ColorTranslator.FromHtml(tc.HoverFarbeInfo);
 
-                    btn_Doc_rrrect.Region = rrrect.GetRoundedRect(new RectangleF(
-                        btn_Doc_rrrect.ClientRectangle.Left,
-                        btn_Doc_rrrect.ClientRectangle.Top,
-                        btn_Doc_rrrect.ClientRectangle.Width,
-                        btn_Doc_rrrect.ClientRectangle.Height), round);
+                    btnDoku.Region = roundedRectangleRegion.GetRoundedRect(new RectangleF(
+                        btnDoku.ClientRectangle.Left,
+                        btnDoku.ClientRectangle.Top,
+                        btnDoku.ClientRectangle.Width,
+                        btnDoku.ClientRectangle.Height), radius);
 
-                    Controls.Add(btn_Doc_rrrect);
+                    Controls.Add(btnDoku);
                 }
                 //Doku-Button erstellen
 
                 //X Ausrichtung
-                initX += btn_rrrect.Width + 5;
+                initX += btnTool.Width + 5;
             }
             // This leaves room below the buttons for the title bar and a margin.
             btnmaxY += 48;
@@ -411,44 +411,44 @@ namespace SolutionCenter {
             //GUI erstellen
             BackColor = ColorTranslator.FromHtml(config.HintergrundFarbe);
 
-            int da = 0;
-            int count = 0;
+            int toolbarWidth = 0;
+            int itemIndex = 0;
             tsSolutionCenter.Items.Clear();
             // Each configuration becomes a toolbar item, followed by a separator.
             foreach (Config c in AllConfigs.OrderBy(o => o.ID).ToList()) {
                 tsSolutionCenter.Items.Add(c.Name);
-                tsSolutionCenter.Items[count].Click += dynamictoolStripButton_Click;
-                tsSolutionCenter.Items[count].TextImageRelation = TextImageRelation.TextBeforeImage;
-                tsSolutionCenter.Items[count].AutoToolTip = false;
-                tsSolutionCenter.Items[count].Padding = new Padding(10, 0, 10, 0);
+                tsSolutionCenter.Items[itemIndex].Click += dynamictoolStripButton_Click;
+                tsSolutionCenter.Items[itemIndex].TextImageRelation = TextImageRelation.TextBeforeImage;
+                tsSolutionCenter.Items[itemIndex].AutoToolTip = false;
+                tsSolutionCenter.Items[itemIndex].Padding = new Padding(10, 0, 10, 0);
                 if (config.Name == c.Name) {//aktuelle Konfiguration fett markieren
-                    tsSolutionCenter.Items[count].Font = new Font(tsSolutionCenter.Items[count].Font, FontStyle.Bold);
+                    tsSolutionCenter.Items[itemIndex].Font = new Font(tsSolutionCenter.Items[itemIndex].Font, FontStyle.Bold);
                 }
                 // Each pass adds a button and a separator, so the next button's index in Items is
-                // count + 2.
-                count = count + 2;
+                // itemIndex + 2.
+                itemIndex = itemIndex + 2;
                 var toolSeperator = new ToolStripSeparator();
                 tsSolutionCenter.Items.Add(toolSeperator);
                 // This is a rough pixel estimate of the toolbar width: 20 plus 11 per character.
                 // "Standard" adds 20 + 88 = 108.
-                da = da + 20 + (c.Name.Length * 11);
+                toolbarWidth = toolbarWidth + 20 + (c.Name.Length * 11);
             }
             // Clicking this item is recognised by its text "Über", so a configuration with that
             // name would open the about dialog instead of switching.
             tsSolutionCenter.Items.Add("Über");
-            tsSolutionCenter.Items[count].Click += dynamictoolStripButton_Click;
-            tsSolutionCenter.Items[count].TextImageRelation = TextImageRelation.TextBeforeImage;
-            tsSolutionCenter.Items[count].AutoToolTip = false;
-            tsSolutionCenter.Items[count].Padding = new Padding(10, 0, 10, 0);
-            count = count + 2;
+            tsSolutionCenter.Items[itemIndex].Click += dynamictoolStripButton_Click;
+            tsSolutionCenter.Items[itemIndex].TextImageRelation = TextImageRelation.TextBeforeImage;
+            tsSolutionCenter.Items[itemIndex].AutoToolTip = false;
+            tsSolutionCenter.Items[itemIndex].Padding = new Padding(10, 0, 10, 0);
+            itemIndex = itemIndex + 2;
             var toolSeperator1 = new ToolStripSeparator();
             tsSolutionCenter.Items.Add(toolSeperator1);
             // The "Über" item adds 30 + 4 * 10 = 70 to the estimate.
-            da = da + 30 + ("Über".Length * 10);
+            toolbarWidth = toolbarWidth + 30 + ("Über".Length * 10);
             // The form takes whichever is wider, the toolbar estimate or the button row, plus 15.
-            // For example, da 300 and initX 410 give a width of 425.
-            if (da > initX) {
-                this.Width = da + 15;
+            // For example, toolbarWidth 300 and initX 410 give a width of 425.
+            if (toolbarWidth > initX) {
+                this.Width = toolbarWidth + 15;
             }
             else {
                 this.Width = initX + 15;
@@ -473,8 +473,8 @@ namespace SolutionCenter {
             //Zwischenspeicher einfügen
             if (fileName.Contains("%Zwischenspeicher%")) {
                 if (Clipboard.ContainsText()) {
-                    var bufferFile = Clipboard.GetText();
-                    fileName = fileName.Replace("%Zwischenspeicher%", bufferFile);
+                    var clipboardText = Clipboard.GetText();
+                    fileName = fileName.Replace("%Zwischenspeicher%", clipboardText);
                 }
                 else {
                     MessageBox.Show("Der Zwischenspeicher wird bei diesem Befehl ausgelesen, ist jedoch momentan leer.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -640,8 +640,8 @@ namespace SolutionCenter {
 
         private void dynamictoolStripButton_Click(object sender, EventArgs e) {
             if (((ToolStripButton)sender).Text == "Über") {
-                var objfrmCommand = new frmInformation();
-                objfrmCommand.Show();
+                var informationForm = new frmInformation();
+                informationForm.Show();
             }
             else {
                 foreach (Config configs in AllConfigs.OrderBy(o => o.ID).ToList()) {
@@ -659,10 +659,10 @@ namespace SolutionCenter {
         private void dynamicbutton_Click(object sender, EventArgs e) {
             // RunProcessAsync is not awaited, so exceptions thrown inside it after it has started
             // are not caught here.
-            ToolConfig tcx = actualConfig.GetTCbyName(((Button)sender).Name);
+            ToolConfig toolConfig = actualConfig.GetTCbyName(((Button)sender).Name);
             Logger.Log("ProcessExecTool", ActualUser.ADName, "[SolutionCenter]", ActualUser);
             try {
-                RunProcessAsync(tcx.Aufruf, SystemConfiguration.ServerConfig.Servers,
+                RunProcessAsync(toolConfig.Aufruf, SystemConfiguration.ServerConfig.Servers,
                     SystemConfiguration.ServerConfig.TimeoutInMilliseconds);
             }
             catch (Exception) {
@@ -672,9 +672,9 @@ namespace SolutionCenter {
 
         private void dynamicdokubutton_Click(object sender, EventArgs e) { //Dokumentenbutton gedrückt
             Logger.Log("ProcessExecInfo", ActualUser.ADName, "[SolutionCenter]", ActualUser);
-            ToolConfig tcx = actualConfig.GetTCbyName(((Button)sender).Name);
+            ToolConfig toolConfig = actualConfig.GetTCbyName(((Button)sender).Name);
             try {
-                RunProcessAsync(tcx.AufrufInfo, SystemConfiguration.ServerConfig.Servers,
+                RunProcessAsync(toolConfig.AufrufInfo, SystemConfiguration.ServerConfig.Servers,
                     SystemConfiguration.ServerConfig.TimeoutInMilliseconds);
             }
             catch (Exception) {
