@@ -68,18 +68,17 @@ namespace SolutionCenter {
 
         private static void OnTimedEventForBackup(Object source, ElapsedEventArgs e) {
             try {
-                SysConfig config = new SysConfig();
-                config = DeserializeXmlToSysConfig();
+                SysConfig config = DeserializeXmlToSysConfig();
                 foreach (var backup in config.BackupConfig.Backups) {
                     backup.ProcessBackup(config);
                 }
             }
             catch (Exception f) {
-                Logger.LogError("FatalError", "Backup", "[SolutionCenter]", "Msg:" + f.Message + "   Stacktrace: " + f.StackTrace, new DataClasses.AccessConfiguration.AccessValue());
+                Logger.LogError("FatalError", "Backup", "[SolutionCenter]", "Msg:" + f.Message + "   Stacktrace: " + f.StackTrace, new AccessConfiguration.AccessValue());
             }
         }
 
-        public DataClasses.AccessConfiguration.AccessValue ActualUser { get; set; }
+        public AccessConfiguration.AccessValue ActualUser { get; set; }
 
         public SysConfig SystemConfiguration { get; set; }
 
@@ -92,7 +91,7 @@ namespace SolutionCenter {
             commandTimer.Elapsed += OnTimedEventForCommand;
             commandTimer.Interval = 10 * 1000;
             commandTimer.Enabled = true;
-            ActualUser = new DataClasses.AccessConfiguration.AccessValue();
+            ActualUser = new AccessConfiguration.AccessValue();
 
             string loginName = ActualUser.ADName;
 
@@ -103,11 +102,10 @@ namespace SolutionCenter {
                 if (SystemConfiguration.BackupConfig.BackUpManagerEnabled) {
                     var backupTimer = new System.Timers.Timer();
                     backupTimer.Elapsed += OnTimedEventForBackup;
-                    var r = new Random();
                     // Random.Next excludes the upper bound, so the interval is 300000 to 539999 ms
                     // (5 to just under 9 minutes). Instances started together therefore run their
                     // backups at different times. The timer repeats at this interval.
-                    backupTimer.Interval = r.Next(5 * 60000, 9 * 60000);
+                    backupTimer.Interval = new Random().Next(5 * 60000, 9 * 60000);
                     backupTimer.Enabled = true;
                 }
                 bool userFound = false;
@@ -131,7 +129,7 @@ namespace SolutionCenter {
                 // stored in the list. The entry is saved only if the lock is obtained, and UnLock
                 // runs either way.
                 if (SystemConfiguration.AccessConfig.AccessProtectionEnabled == false && userFound == false) {
-                    var neuAccess = new DataClasses.AccessConfiguration.AccessValue();
+                    var neuAccess = new AccessConfiguration.AccessValue();
                     neuAccess.ADName = ActualUser.ADName;
                     neuAccess.AllowConfig = false;
                     neuAccess.AllowView = true;
@@ -167,8 +165,7 @@ namespace SolutionCenter {
                 // An empty list gets a default Config so that AllConfigs[0] and CreateGUI always
                 // have a configuration to use.
                 if (AllConfigs.Count == 0) {
-                    var actConfig = new Config();
-                    AllConfigs.Add(actConfig);
+                    AllConfigs.Add(new Config());
                 }
                 actualConfig = AllConfigs[0];
             }
@@ -200,9 +197,8 @@ namespace SolutionCenter {
                 MessageBox.Show("HintergrundFarbe nicht korrekt gesetzt", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 BackColor = Color.DarkTurquoise;
             }
-            this.Text = "User: " + loginName + "  -   " + ActualUser.Name + "      SolutionCenter " +
-                          string.Format("Version {0}", Assembly.GetExecutingAssembly().GetName().Version)
-                              .Replace("Version", "") + this.Text;
+            this.Text = "User: " + loginName + "  -   " + ActualUser.Name + "      SolutionCenter  " +
+                          Assembly.GetExecutingAssembly().GetName().Version + this.Text;
         }
 
         /// <summary>
@@ -223,7 +219,7 @@ namespace SolutionCenter {
         /// plain XML under c:\Temp is read instead, and a missing file there throws to the caller.
         /// </summary>
         private static SysConfig DeserializeXmlToSysConfig() {
-            SysConfig sysConf = new SysConfig();
+            SysConfig sysConf;
 
             string inputPath = Application.StartupPath + "\\SysConfig.dat";
             string outputPath = @"c:\Temp\SysConfig.xml";
@@ -427,8 +423,7 @@ namespace SolutionCenter {
                 // Each pass adds a button and a separator, so the next button's index in Items is
                 // itemIndex + 2.
                 itemIndex = itemIndex + 2;
-                var toolSeperator = new ToolStripSeparator();
-                tsSolutionCenter.Items.Add(toolSeperator);
+                tsSolutionCenter.Items.Add(new ToolStripSeparator());
                 // This is a rough pixel estimate of the toolbar width: 20 plus 11 per character.
                 // "Standard" adds 20 + 88 = 108.
                 toolbarWidth = toolbarWidth + 20 + (c.Name.Length * 11);
@@ -441,8 +436,7 @@ namespace SolutionCenter {
             tsSolutionCenter.Items[itemIndex].AutoToolTip = false;
             tsSolutionCenter.Items[itemIndex].Padding = new Padding(10, 0, 10, 0);
             itemIndex = itemIndex + 2;
-            var toolSeperator1 = new ToolStripSeparator();
-            tsSolutionCenter.Items.Add(toolSeperator1);
+            tsSolutionCenter.Items.Add(new ToolStripSeparator());
             // The "Über" item adds 30 + 4 * 10 = 70 to the estimate.
             toolbarWidth = toolbarWidth + 30 + ("Über".Length * 10);
             // The form takes whichever is wider, the toolbar estimate or the button row, plus 15.
@@ -466,15 +460,14 @@ namespace SolutionCenter {
         /// exists as a file or folder within the timeout. If no server answers, the placeholder
         /// stays in the path.
         /// </summary>
-        private static Task RunProcessAsync(string fileName, List<DataClasses.Server> serverList, int timeoutInMilliseconds) {
+        private static Task RunProcessAsync(string fileName, List<Server> serverList, int timeoutInMilliseconds) {
             var tcs = new TaskCompletionSource<bool>();
             var process = new Process();
 
             //Zwischenspeicher einfügen
             if (fileName.Contains("%Zwischenspeicher%")) {
                 if (Clipboard.ContainsText()) {
-                    var clipboardText = Clipboard.GetText();
-                    fileName = fileName.Replace("%Zwischenspeicher%", clipboardText);
+                    fileName = fileName.Replace("%Zwischenspeicher%", Clipboard.GetText());
                 }
                 else {
                     MessageBox.Show("Der Zwischenspeicher wird bei diesem Befehl ausgelesen, ist jedoch momentan leer.", "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -164,7 +164,7 @@ namespace SolutionCenter.DataClasses
         /// <returns></returns>
         private TimeSpan getTimeSpanForInterval(BackupIntervall backupIntervall)
         {
-            TimeSpan retVal = new TimeSpan();
+            TimeSpan retVal;
             switch (backupIntervall)
             {
                 case BackupIntervall.alle10Minuten:
